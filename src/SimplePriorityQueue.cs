@@ -98,7 +98,17 @@ namespace QuareFen
                 throw new ArgumentNullException(nameof(item));
             }
 
-            queues[priority].Insert(0, item);
+            if (threadSafe)
+            {
+                lock (syncRoot)
+                {
+                    queues[priority].Insert(0, item);
+                }
+            }
+            else
+            {
+                queues[priority].Insert(0, item);
+            }
         }
 
         /// <summary>
@@ -106,7 +116,17 @@ namespace QuareFen
         /// </summary>
         public bool Remove(TPriorityItem item, TPriority priority)
         {
-            return queues[priority].Remove(item);
+            if (threadSafe)
+            {
+                lock (syncRoot)
+                {
+                    return queues[priority].Remove(item);
+                }
+            }
+            else
+            {
+                return queues[priority].Remove(item);
+            }
         }
 
         /// <summary>
