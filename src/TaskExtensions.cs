@@ -62,7 +62,7 @@ public static class TaskExtensions
     {
         var tcs = new TaskCompletionSource<bool>();
         // Register runs the callback at once if the token is already cancelled.
-        token.Register(() => tcs.TrySetCanceled());
+        using var registration = token.Register(() => tcs.TrySetCanceled());
 
         Task finishedTask = await Task.WhenAny(new Task[] { realWorkTask, tcs.Task });
 
@@ -87,7 +87,7 @@ public static class TaskExtensions
     public static async Task<T> DoNotWaitIfCancelled<T>(this Task<T> realWorkTask, CancellationToken token)
     {
         var tcs = new TaskCompletionSource<T>();
-        token.Register(() => tcs.TrySetCanceled());
+        using var registration = token.Register(() => tcs.TrySetCanceled());
 
         Task<T> finishedTask = await Task.WhenAny(new[] { realWorkTask, tcs.Task });
 

@@ -58,6 +58,30 @@ namespace QuareFen.Tests
         }
 
         [Fact]
+        public async Task DoNotWaitIfCancelledDropsItsCallbackWhenTheWorkFinishesFirst()
+        {
+            // A callback still registered on the token runs in the context it was registered
+            // from, so cancelling later switches this value and counts the switch.
+            int switches = 0;
+            var registeredHere = new AsyncLocal<bool>(change => switches += change.ThreadContextChanged ? 1 : 0);
+            using (var cts = new CancellationTokenSource())
+            {
+                async Task FinishBeforeCancel()
+                {
+                    registeredHere.Value = true;
+                    await Task.FromResult(7).DoNotWaitIfCancelled(cts.Token);
+                    await Task.CompletedTask.DoNotWaitIfCancelled(cts.Token);
+                }
+
+                await FinishBeforeCancel();
+                int before = switches;
+                cts.Cancel();
+
+                Assert.Equal(before, switches);
+            }
+        }
+
+        [Fact]
         public async Task WithCancellationRunsTheActionAndReportsALaterFaultAsCancellation()
         {
             var work = new TaskCompletionSource<int>();
