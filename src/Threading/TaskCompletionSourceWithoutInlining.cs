@@ -24,7 +24,7 @@ namespace QuareFen.Threading
             }
 
             // Clear RunContinuationsAsynchronously flag
-            return (TaskCreationOptions)((int)(options) & ~64); // ~64 == (uint)~TaskCreationOptions.RunContinuationsAsynchronously;
+            return options & ~TaskCreationOptions.RunContinuationsAsynchronously;
         }
 
         /// <summary>
