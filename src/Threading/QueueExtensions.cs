@@ -12,19 +12,19 @@ namespace QuareFen.Threading
         {
             var size = queue.Count;
             var i = 0;
-            var shouldRemove = false;
+            var removed = false;
             while (i < size)
             {
                 i++;
                 var queueValue = queue.Dequeue();
-                if (!shouldRemove && queueValue == valueToRemove)
+                if (!removed && queueValue == valueToRemove)
                 {
-                    shouldRemove = true;
+                    removed = true;
                     continue;
                 }
                 queue.Enqueue(queueValue);
             }
-            return shouldRemove;
+            return removed;
         }
     }
 }
