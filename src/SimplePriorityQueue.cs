@@ -23,7 +23,7 @@ namespace QuareFen
             // GetValues sorts by unsigned magnitude and Reverse puts the largest first, e.g.
             // Low=0, Normal=1, High=2 gives High, Normal, Low. Two names for one value make Add
             // throw on the duplicate key.
-            var priorities = System.Enum.GetValues(typeof(TPriority))
+            var priorities = Enum.GetValues(typeof(TPriority))
                                     .Cast<TPriority>()
                                         .Reverse();
 
